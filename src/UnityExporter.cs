@@ -307,6 +307,13 @@ namespace UnityExporter
 			return (projectInstance as UnityProServer.IProject as UnityProServer.IProject).Name;
 		}
 
+		protected override object OpenProjectImplementation(string projectFile)
+		{
+			UnityBroker = new UnityBroker();
+			UnityApplication = UnityBroker.OpenApplication(projectFile);
+			return UnityApplication[0];
+		}
+
 		protected override bool CloseProjectImplementation(object projectInstance)
 		{
 			try

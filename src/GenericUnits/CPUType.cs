@@ -1,0 +1,7 @@
+namespace GenericUnits
+{
+	public enum CPUType
+	{
+		CPU100
+	}
+}

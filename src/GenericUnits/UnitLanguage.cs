@@ -1,0 +1,13 @@
+namespace GenericUnits
+{
+	public enum UnitLanguage
+	{
+		PCBConfigurationLabel,
+		HwConfig,
+		BlackBox,
+		STSource,
+		ILSource,
+		LDSource,
+		FBDSource
+	}
+}

@@ -239,11 +239,11 @@ namespace UnityExporter
 			}
 			else if (POUEntity is IProject)
 			{
-				POUName = "ZEF"; ;
+				POUName = "ZEF";
 				POUType = GenericUnits.UnitType.TypeNotAttributed;
 				POULangage = GenericUnits.UnitLanguage.PCBConfigurationLabel;
 				TmpFile = GetUniqFilePath("application.ZEF");
-				(POUEntity as UnityProServer.IProject as UnityProServer.IProject).Export(TmpFile, 0);
+				(POUEntity as UnityProServer.IProject).Export(TmpFile, 0);
 			}
 
 			else
@@ -304,7 +304,7 @@ namespace UnityExporter
 
 		protected override string GetProjectNameImplementation(object projectInstance)
 		{
-			return (projectInstance as UnityProServer.IProject as UnityProServer.IProject).Name;
+			return (projectInstance as UnityProServer.IProject).Name;
 		}
 
 		protected override object OpenProjectImplementation(string projectFile)
@@ -342,7 +342,7 @@ namespace UnityExporter
 		protected override string[] ListDevicesImplementation(object projectInstance)
 		{
 			string[] ListDevices = new string[1];
-			ListDevices[0] = (projectInstance as UnityProServer.IProject as UnityProServer.IProject).Name;
+			ListDevices[0] = (projectInstance as UnityProServer.IProject).Name;
 			return ListDevices;
 		}
 

@@ -23,7 +23,7 @@ namespace UnityExporter
 
 		private class POUWholeApplication
 		{
-			public UnityProject TheProgram;
+			public UnityProject TheProject;
 
 		}
 
@@ -34,9 +34,9 @@ namespace UnityExporter
 			// Project
 			if (unknowKindParentFolder is UnityProServer.IProject)
 			{
-				UnityProServer.IProject theProgram = unknowKindParentFolder as UnityProServer.IProject;
-				POUs.Add("Configuration", theProgram.Configuration);
-				POUs.Add("Variables", theProgram.Variables);
+				UnityProServer.IProject theProject = unknowKindParentFolder as UnityProServer.IProject;
+				POUs.Add("Configuration", theProject.Configuration);
+				POUs.Add("Variables", theProject.Variables);
 				
 			}
 			// Generic collection of POUs
@@ -88,9 +88,9 @@ namespace UnityExporter
 			else if (unknowKindParentFolder is UnityProServer.FctModules)
 			{
 				FctModules POUCollection = unknowKindParentFolder as FctModules;
-				foreach (FctModule CurrentTimerEvent in POUCollection)
+				foreach (FctModule CurrentFctModule in POUCollection)
 				{
-					POUs.Add(CurrentTimerEvent.Name, CurrentTimerEvent);
+					POUs.Add(CurrentFctModule.Name, CurrentFctModule);
 				}
 			}
 			// Generic collection of POUs
@@ -114,7 +114,7 @@ namespace UnityExporter
 			// Whole Program
 			else if (unknowKindParentFolder is POUWholeApplication)
 			{
-				POUs.Add("ZEF", (unknowKindParentFolder as POUWholeApplication).TheProgram);
+				POUs.Add("ZEF", (unknowKindParentFolder as POUWholeApplication).TheProject);
 			}
 			return POUs;
 		}
@@ -125,17 +125,17 @@ namespace UnityExporter
 
 			if (unknowKindParentFolder is UnityProject)
 			{
-				UnityProject TheProgram = unknowKindParentFolder as UnityProject;
+				UnityProject TheProject = unknowKindParentFolder as UnityProject;
 				POUWholeApplication WholeApp = new POUWholeApplication();
-				WholeApp.TheProgram = TheProgram;
+				WholeApp.TheProject = TheProject;
 				Folders.Add("Whole Program", WholeApp);
-				Folders.Add("DDT", TheProgram.Ddts);
-				Folders.Add("DFB", TheProgram.Dfbs);
-				Folders.Add("Program", TheProgram.Program);
-				Folders.Add("EFB", TheProgram.Efbs);
-				Folders.Add("Function Modules", TheProgram.FctModules);
-				Folders.Add("IODDT", TheProgram.IODdts);
-				Folders.Add("Networks", TheProgram.Networks);
+				Folders.Add("DDT", TheProject.Ddts);
+				Folders.Add("DFB", TheProject.Dfbs);
+				Folders.Add("Program", TheProject.Program);
+				Folders.Add("EFB", TheProject.Efbs);
+				Folders.Add("Function Modules", TheProject.FctModules);
+				Folders.Add("IODDT", TheProject.IODdts);
+				Folders.Add("Networks", TheProject.Networks);
 			}
 			else if (unknowKindParentFolder is UnityProgram)
 			{

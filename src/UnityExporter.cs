@@ -1,16 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
-using System.Threading.Tasks;
 using System.Runtime.InteropServices;
-using System.Runtime.InteropServices.ComTypes;
 using System.IO;
 
 using UnityBroker = UnityProBroker.PServerBroker;
-using UnityApplication = UnityProServer.IApplication;
 using UnityProject = UnityProServer.IProject;
 using UnityProgram = UnityProServer.Program;
-using UnityProgramTasks = UnityProServer.Tasks;
 
 namespace UnityExporter
 {
